@@ -31,9 +31,10 @@ namespace LANNOLOR.TimeSeriesComparator.Data
             for (int i = 0; i < obs.Times.Count; ++i)
             {
                 DateTime time = obs.Times[i];
+                if (time < compareData.CompStartTime || time > compareData.CompEndTime)
+                    continue;
                 int j = sim.Times.FindIndex(t => t >= time);
-                if (time < compareData.CompStartTime || time > compareData.CompEndTime
-                    || j < 0 || (j == 0 && sim.Times[0] > time))
+                if (j < 0 || (j == 0 && sim.Times[0] > time))
                     continue;
                 double value = sim.Values[j][simItem];
                 if (sim.Times[j] > time)
