@@ -33,14 +33,13 @@ public class TscompareTests
     {
         StringWriter output = new StringWriter();
         Console.SetOut(output);
-        Assembly.Load("tscompare").EntryPoint.Invoke(null, new object[] { args });
-        return output.ToString();
+        return Assembly.Load("tscompare").EntryPoint.Invoke(null, new object[] { args }) + " " + output;
     }
 
     [Fact]
     public void ComparesThePeriodAndWritesLogAndOutput()
     {
-        Assert.StartsWith("Run engine successful:", Run(Tsc()));
+        Assert.StartsWith("1 Run engine successful:", Run(Tsc()));
         Assert.Contains("Points: 4\n  Bias: -0.2500\n  MAE: 0.7500\n  RMSE: 0.8660\n  R: 0.8783\n  NSE: 0.6571\n",
             File.ReadAllText(Path.Combine(dir, "case.log")));
         Assert.Contains("04:00:00\t5\t4\t-1\n", File.ReadAllText(Path.Combine(dir, "out", "t_1.dfs0")));
@@ -50,6 +49,7 @@ public class TscompareTests
     public void ComparesAnotherSimulationByItemNameOverTheCommonPeriod()
     {
         string other = Dfs0("other", "Level", "02\t3", "04\t5");
+        Dfs0("sim", "Level");
         Assert.Contains("Simulation: Level (item 1)\n  Points: 3\n  Bias: 0.6667\n", Run(Tsc(), "-sim", other));
     }
 
@@ -58,8 +58,8 @@ public class TscompareTests
     {
         Assert.Contains("Invalid parameters.", Run());
         Assert.Contains("Invalid sim file", Run(Tsc(), "-sim", "none.dfs0"));
-        Assert.Contains("at least one combination", Run(Tsc("2;false")));
-        Assert.Contains("Error running engine: \n\tNo item 1 in ", Run(Tsc("3;true")));
+        Assert.StartsWith("-1 Error in the TSC file", Run(Tsc("2;false")));
+        Assert.StartsWith("-1 Error running engine: \n\tNo item 1 in ", Run(Tsc("3;true")));
         Assert.Contains("No common period", Run(Tsc(), "-sim", Dfs0("late", "Level", "09\t1")));
         Dfs0("obs", "Level");
         Assert.Contains("Invalid observation file", Run(Tsc()));

@@ -25,7 +25,7 @@ namespace TimeSeriesComparatorConsole
                     Console.WriteLine("Invalid observation file: " + cd.ObsFileName);
                     return -1;
                 }
-                if (!sim.IsValid)
+                if (!sim.IsValid && args.Length != 3)
                 {
                     Console.WriteLine("Invalid simulation file: " + cd.SimFileName);
                     return -1;
@@ -54,7 +54,8 @@ namespace TimeSeriesComparatorConsole
                         return -1;
                     }
                 }
-                RunEngine(cd, obs);
+                if (!RunEngine(cd, obs))
+                    return -1;
             }
             else
             {
@@ -132,7 +133,7 @@ namespace TimeSeriesComparatorConsole
             Console.WriteLine("  tscompare.exe target.tsc [-sim simulation.dfs0]");
         }
 
-        private static void RunEngine(CompareData cd, DfsFileInfo dfsFile)
+        private static bool RunEngine(CompareData cd, DfsFileInfo dfsFile)
         {
             var listUsed = cd.CombDataList == null ? null : cd.CombDataList.FindAll(l => l.isUsed);
             if (listUsed != null && listUsed.Count > 0)
@@ -165,12 +166,14 @@ namespace TimeSeriesComparatorConsole
                     Console.WriteLine("Run engine successful:\n");
                     Console.Write(sb.ToString());
                     File.WriteAllText(Path.ChangeExtension(cd.FileName, "log"), sb.ToString());
+                    return true;
                 }
             }
             else
             {
                 Console.WriteLine("Error in the TSC file: need at least one combination to compare.");
             }
+            return false;
         }
 
         /// <summary>

@@ -5,7 +5,6 @@ using System.IO;
 
 namespace LANNOLOR.TimeSeriesComparator.Data
 {
-    // a .tsc set-up: one Key=Value a line, paths relative to the .tsc's folder
     public class CompareData
     {
         public string FileName, ObsFileName, SimFileName, OutputPath, OutputTitle;
